@@ -74,13 +74,27 @@ public class SensitiveMaterialsAccessFormTests : BunitContext
     }
 
     [Fact]
+    public void FileOver500KBIsNotSentAndTheFormStaysOpen()
+    {
+        var cut = RenderLoaded();
+        FillValid(cut, consent: true);
+        cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[512001], "consent.pdf"));
+
+        cut.Find("button.submit-button").Click();
+
+        cut.WaitForAssertion(() => Assert.StartsWith("Something went wrong: ", cut.Find("#snackbar").TextContent.Trim()));
+        Assert.Empty(server.Posted);
+        Assert.Empty(cut.FindAll(".fullscreen-loader"));
+    }
+
+    [Fact]
     public void RefusalShowsTheServersMessageCutTo80Characters()
     {
         server.SendStatus = HttpStatusCode.InternalServerError;
         server.SendAnswer = new string('x', 80) + new string('y', 120);
         var cut = RenderLoaded();
         FillValid(cut, consent: false);
-        cut.FindAll("textarea[name=stated-purpose]")[1].Change("Anonymised data");
+        cut.Find("textarea[name=consent-not-required-reasoning]").Change("Anonymised data");
 
         cut.Find("button.submit-button").Click();
 

@@ -9,6 +9,9 @@ public partial class CustomFileInput : ComponentBase
     public bool Multiple { get; set; }
 
     [Parameter]
+    public bool Disabled { get; set; }
+
+    [Parameter]
     public EventCallback<IReadOnlyList<IBrowserFile>> OnInputFilesChange { get; set; }
 
     private async Task OnInputValueChanged(InputFileChangeEventArgs eventArgs)

@@ -48,9 +48,9 @@ namespace Dallatix.Backoffice.SecuritySite.Client.Pages
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            // Sequence numbers are literal and in source order. Blazor diffs renders by these
-            // numbers, so a given element must keep the same number across renders, including
-            // inside the conditional blocks.
+            // Sequence numbers are literal and in source order, but for 117 and 118, added later.
+            // Blazor diffs renders by these numbers, so a given element must keep the same number
+            // across renders, including inside the conditional blocks.
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "form");
 
@@ -174,6 +174,7 @@ namespace Dallatix.Backoffice.SecuritySite.Client.Pages
             {
                 builder.OpenComponent<CustomFileInput>(83);
                 builder.AddAttribute(84, "Multiple", true);
+                builder.AddAttribute(117, "Disabled", disableForm);
                 builder.AddAttribute(85, "OnInputFilesChange", EventCallback.Factory.Create<IReadOnlyList<IBrowserFile>>(this, OnInputFileChange));
                 builder.CloseComponent();
             }
@@ -181,8 +182,9 @@ namespace Dallatix.Backoffice.SecuritySite.Client.Pages
             {
                 builder.OpenComponent<TextArea>(86);
                 builder.AddAttribute(87, "AreaText", "Why is consent not required?:");
-                builder.AddAttribute(88, "TextAreaName", "stated-purpose");
+                builder.AddAttribute(88, "TextAreaName", "consent-not-required-reasoning");
                 builder.AddAttribute(89, "Validator", (Func<string, bool>)(x => !string.IsNullOrWhiteSpace(x)));
+                builder.AddAttribute(118, "Disabled", disableForm);
                 builder.AddAttribute(90, "ValidateIfUnchanged", submitButtonClicked);
                 builder.AddAttribute(91, "Value", formParameters.ProofOfConsentNotRequiredReasoning);
                 builder.AddAttribute(92, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => formParameters.ProofOfConsentNotRequiredReasoning = __value));
@@ -299,21 +301,32 @@ namespace Dallatix.Backoffice.SecuritySite.Client.Pages
             if (formParameters.ProofOfConsentFilesProvided)
             {
                 var fileDatas = new List<FileData>();
-                foreach (var file in selectedFiles)
+                try
                 {
-                    using var ms = new MemoryStream();
-                    // OpenReadStream throws if a file is larger than 512000 bytes (500 * 1024).
-                    // Each file is fully buffered in memory because the request body carries the
-                    // file bytes inline.
-                    await using var stream = file.OpenReadStream(maxAllowedSize: 512000); // 500kb
-                    await stream.CopyToAsync(ms);
-
-                    var fileData = new FileData
+                    foreach (var file in selectedFiles)
                     {
-                        Name = file.Name,
-                        Content = ms.ToArray()
-                    };
-                    fileDatas.Add(fileData);
+                        using var ms = new MemoryStream();
+                        // OpenReadStream throws if a file is larger than 512000 bytes (500 * 1024).
+                        // Each file is fully buffered in memory because the request body carries the
+                        // file bytes inline.
+                        await using var stream = file.OpenReadStream(maxAllowedSize: 512000); // 500kb
+                        await stream.CopyToAsync(ms);
+
+                        var fileData = new FileData
+                        {
+                            Name = file.Name,
+                            Content = ms.ToArray()
+                        };
+                        fileDatas.Add(fileData);
+                    }
+                }
+                catch (IOException exception)
+                {
+                    // A file over the limit stops the send: its message is shown and the form
+                    // stays as it was, so another file can be chosen.
+                    snackbar.ShowSnackbar($"Something went wrong: {exception.Message}", ESnackbarType.Error);
+                    fullscreenLoader?.Hide();
+                    return;
                 }
 
                 // Files are attached only when the consent radio is "Yes". With "Consent not
