@@ -160,7 +160,7 @@ namespace Dallatix.Backoffice.SecuritySite.Client.Pages
 
             builder.OpenComponent<RadioButtons<bool>>(77);
             builder.AddAttribute(78, "Name", "consent-radio");
-            builder.AddAttribute(79, "Options", (IEnumerable<RadioButtonOption<bool>>)new[] { new RadioButtonOption<bool>("Yes", true),
+            builder.AddAttribute(79, "Options", new[] { new RadioButtonOption<bool>("Yes", true),
                 new RadioButtonOption<bool>("Consent not required", false) });
             builder.AddAttribute(80, "Disabled", disableForm);
             builder.AddAttribute(81, "Value", formParameters.ProofOfConsentFilesProvided);
