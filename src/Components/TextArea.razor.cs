@@ -33,8 +33,7 @@ public partial class TextArea : ComponentBase
         // handler fails.
         startValidating = true;
         // A non-string value becomes null and is still passed on.
-        string? s = eventArgs.Value as string;
-        await ValueChanged.InvokeAsync(s!);
+        await ValueChanged.InvokeAsync((eventArgs.Value as string)!);
     }
 
     private bool Validate()
