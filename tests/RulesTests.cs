@@ -8,7 +8,7 @@ using Xunit;
 namespace Dallatix.Backoffice.SecuritySite.Client.Tests;
 
 /// <summary>
-/// The rules the page's jobs rest on: the request's validity and the inputs' own behaviour.
+/// The rules the page rests on: the request's validity and the inputs' own behaviour.
 /// </summary>
 public class RulesTests : BunitContext
 {
